@@ -1,5 +1,6 @@
 using CommonLib;
 using CommonLib.Monitoring;
+using Launcher;
 using CSCS_lib;
 using System;
 using System.Collections.Generic;
