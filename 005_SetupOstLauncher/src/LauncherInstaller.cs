@@ -197,11 +197,11 @@ namespace SetupOstLauncher
                 var OsVer = System.Environment.OSVersion;
                 if (OsVer.Version.Major > 5)
                 {
-                    ProcInfo = new ProcessStartInfo("netsh.exe", "http add sslcert ipport=0.0.0.0:" + Config.HttpPort + " certhash=7722985ba89d607947abf57184cb2c0e6ed276df appid={" + AssGuid + "}");
+                    ProcInfo = new ProcessStartInfo("netsh.exe", "http add sslcert ipport=0.0.0.0:" + Config.HttpPort + " certhash=6647754e6259691c7e9f9cd20964bc5e383d4641 appid={" + AssGuid + "}");
                 }
                 else
                 {
-                    ProcInfo = new ProcessStartInfo(Application.StartupPath + @"\" + "httpcfg.exe", "set ssl /i 0.0.0.0:" + Config.HttpPort + " /h 7722985ba89d607947abf57184cb2c0e6ed276df");
+                    ProcInfo = new ProcessStartInfo(Application.StartupPath + @"\" + "httpcfg.exe", "set ssl /i 0.0.0.0:" + Config.HttpPort + " /h 6647754e6259691c7e9f9cd20964bc5e383d4641");
                 }
 
                 ProcInfo.WindowStyle = ProcessWindowStyle.Hidden;
