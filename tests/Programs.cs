@@ -37,15 +37,19 @@ namespace Tests
             return dir;
         }
 
-        public static Process Start(string exe, string args, string workDir, string path = null)
+        /// <summary>
+        /// Starts a program that runs on by itself; only Run reads what it prints, since a pipe
+        /// that nobody holds breaks the program's console.
+        /// </summary>
+        public static Process Start(string exe, string args, string workDir, string path = null, bool redirect = false)
         {
             var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + args)
             {
                 WorkingDirectory = workDir,
                 UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardInput = true,
-                RedirectStandardError = true,
+                RedirectStandardOutput = redirect,
+                RedirectStandardInput = redirect,
+                RedirectStandardError = redirect,
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             if (path != null)
@@ -58,7 +62,7 @@ namespace Tests
         /// </summary>
         public static (int code, string output) Run(string exe, string args, string workDir, string path = null)
         {
-            using (Process process = Start(exe, args, workDir, path))
+            using (Process process = Start(exe, args, workDir, path, true))
             {
                 process.StandardInput.WriteLine();
                 string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
