@@ -7,7 +7,8 @@ here=$(cd "$(dirname "$0")" && pwd)
 dir=${TMPDIR:-/tmp}/licence-server
 names="lic.licensing.example lic.license-host.example"
 mkdir -p "$dir"
-openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj "/CN=lic.licensing.example" \
+# Mono's store finds a certificate by its subject, so each new one gets a subject of its own.
+openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj "/O=Licence server stand-in $(date +%s%N)/CN=lic.licensing.example" \
   -addext "subjectAltName=DNS:lic.licensing.example,DNS:lic.license-host.example" \
   -addext "basicConstraints=critical,CA:TRUE" \
   -keyout "$dir/key.pem" -out "$dir/cert.pem" 2>/dev/null
