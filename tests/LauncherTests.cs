@@ -47,7 +47,7 @@ namespace Tests
 
         /// <summary>
         /// python3's http.server on a free port of 127.0.0.1, serving the folder; its request
-        /// log goes to requests.log beside it.
+        /// log goes to the file named after the folder plus ".log".
         /// </summary>
         static Process Serve(string folder, out string url)
         {
@@ -63,10 +63,9 @@ namespace Tests
             return server;
         }
 
-        static string Publish(string folder)
+        static void Publish(string folder)
         {
             Assert.Equal(0, Programs.Run(Path.Combine(Programs.Bin, "MakeSignature.exe"), "\"" + folder + "\"", folder).code);
-            return folder;
         }
 
         [Fact]
