@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the licence server stand-in (server.py) in the background: makes a self-signed
 # certificate for the two host names the code uses, trusts it for Mono with cert-sync, maps both
-# names to 127.0.0.1 in /etc/hosts. Replaces a stand-in already running. Needs root and openssl.
+# names to 127.0.0.1 in /etc/hosts. Ends the stand-in it started before (server.pid). Needs root and openssl.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 dir=${TMPDIR:-/tmp}/licence-server
@@ -16,7 +16,10 @@ openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj "/O=Licence server stan
 cat /etc/ssl/certs/ca-certificates.crt "$dir/cert.pem" > "$dir/bundle.pem"
 cert-sync --quiet "$dir/bundle.pem"
 grep -q "lic.license-host.example" /etc/hosts || echo "127.0.0.1 $names" >> /etc/hosts
-pkill -f "licence-server/server.py" && while pgrep -f "licence-server/server.py" >/dev/null; do sleep 0.1; done
+if [ -f "$dir/server.pid" ] && kill "$(cat "$dir/server.pid")" 2>/dev/null; then
+  while kill -0 "$(cat "$dir/server.pid")" 2>/dev/null; do sleep 0.1; done
+fi
 python3 "$here/server.py" "$dir/cert.pem" "$dir/key.pem" >"$dir/server.log" 2>&1 &
+echo $! > "$dir/server.pid"
 for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/4631) 2>/dev/null && exit 0; sleep 0.1; done
 echo "licence server stand-in did not start" >&2; exit 1
