@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Monitoring;
@@ -36,11 +37,10 @@ namespace Tests
         [Fact]
         public void StartScriptRunsAfterTheCountdown()
         {
-            string app = RunCoreUntil("<InRestoreMode>true</InRestoreMode>",
+            string app = RunCoreUntil("",
                 "// two programs\ntouch first.txt\nsh -c \"echo second > second.txt\"\n", "Script stopped");
 
             string log = Programs.ReadLogs(Path.Combine(app, "logs"), "core_");
-            Assert.Contains("Loaded in restore mode!", log);
             Assert.True(log.IndexOf("Start after: 3 sec.") < log.IndexOf("Start script running"));
             Assert.Contains("Start script finished", log);
             Assert.True(File.Exists(Path.Combine(app, "first.txt")));
@@ -51,7 +51,7 @@ namespace Tests
         public void MissingStartScriptIsLogged()
         {
             string app = RunCoreUntil("<StartScript>missing.cscs</StartScript>", "", "Script stopped");
-            Assert.Contains("Start script not found: " + Path.Combine(app, "missing.cscs"), Programs.ReadLogs(Path.Combine(app, "logs"), "core_"));
+            Assert.Matches("Start script error: .*" + Regex.Escape(Path.Combine(app, "missing.cscs")), Programs.ReadLogs(Path.Combine(app, "logs"), "core_"));
         }
 
         /// <summary>

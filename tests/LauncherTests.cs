@@ -129,14 +129,6 @@ namespace Tests
         }
 
         [Fact]
-        public void UnreachableUpdateIsLoggedAndCoreStillStarts()
-        {
-            string app = NewApp(UpdateFrom("http://127.0.0.1:9/"));
-            LaunchUntilCoreStarts(app);
-            Assert.Contains("Update manifest error", LauncherLog(app));
-        }
-
-        [Fact]
         public void UpdateOfTheLauncherItselfRestartsIt()
         {
             string served = Programs.NewFolder();
@@ -166,6 +158,7 @@ namespace Tests
             string plain = NewApp(null);
             LaunchUntilCoreStarts(plain);
             Assert.Contains("Checking update: https://license.example:4631/softupdate/ostlauncher/stable/signature.xml", LauncherLog(plain));
+            Assert.Contains("Update manifest error", LauncherLog(plain));
 
             string broken = NewApp("<Screen>first</Screen>");
             try

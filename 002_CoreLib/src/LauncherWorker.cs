@@ -36,16 +36,9 @@ namespace CoreLib
             {
                 try
                 {
-                    if (!File.Exists(script))
-                    {
-                        Log.PrintLog(this, LogLevel.Warning, "Start script not found: {0}", script);
-                    }
-                    else
-                    {
-                        Log.PrintLog(this, LogLevel.Info, "Start script running: {0}", script);
-                        Interpreter.Instance.Process(File.ReadAllText(script));
-                        Log.PrintLog(this, LogLevel.Info, "Start script finished");
-                    }
+                    Log.PrintLog(this, LogLevel.Info, "Start script running: {0}", script);
+                    Interpreter.Instance.Process(File.ReadAllText(script));
+                    Log.PrintLog(this, LogLevel.Info, "Start script finished");
                 }
                 catch (Exception ex)
                 {

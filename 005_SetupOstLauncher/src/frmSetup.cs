@@ -10,7 +10,6 @@ namespace SetupOstLauncher
     /// </summary>
     public class frmSetup : Form
     {
-        private LauncherConfig Config;
         private LauncherInstaller installer;
         private Button btnHttpRights;
         private Button btnSSL;
@@ -20,11 +19,9 @@ namespace SetupOstLauncher
 
         public frmSetup(LauncherConfig config, LauncherInstaller installer)
         {
-            Config = config;
             this.installer = installer;
             InitializeComponent();
             installer.printLog += PrintLog;
-            FormClosed += (sender, e) => installer.printLog -= PrintLog;
         }
 
         /// <summary>

@@ -26,9 +26,7 @@ namespace renrirel.Forms
 
         private void btnRegister_Click(object sender, EventArgs e)
         {
-            RegAnswerModel answer = getRegister?.Invoke(txtCode.Text, null);
-            if (answer == null)
-                return;
+            RegAnswerModel answer = getRegister(txtCode.Text, null);
             lblMessage.Text = answer.Message;
             if (answer.Success)
                 Close();
