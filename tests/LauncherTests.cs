@@ -95,6 +95,35 @@ namespace Tests
         }
 
         [Fact]
+        public void CoreStartsPastAnOldCoreThatCannotBeKilled()
+        {
+            string app = NewApp("<AutoUpdate Enabled=\"false\" />");
+            string oldCore = Path.Combine(Programs.NewFolder(), "OstLauncherCore");
+            File.Copy("/bin/sleep", oldCore);
+            // The old core is root's; the launcher runs as nobody, allowed to see other users'
+            // processes but not to kill them, with its folder and the display's cookie its own.
+            File.Copy(Environment.GetEnvironmentVariable("XAUTHORITY"), Path.Combine(app, "Xauthority"));
+            Process.Start("chown", "-R nobody \"" + app + "\"").WaitForExit();
+            using (Process old = Process.Start(oldCore, "120"))
+            {
+                var info = new ProcessStartInfo("setpriv", "--reuid=nobody --regid=nogroup --clear-groups --inh-caps=+sys_ptrace --ambient-caps=+sys_ptrace mono \"" + Path.Combine(app, "OstLauncher.exe") + "\"") { WorkingDirectory = app, UseShellExecute = false };
+                info.EnvironmentVariables["MONO_IOMAP"] = "all";
+                info.EnvironmentVariables["HOME"] = app;
+                info.EnvironmentVariables["XAUTHORITY"] = Path.Combine(app, "Xauthority");
+                try
+                {
+                    Process.Start(info);
+                    Programs.WaitFor(() => CoreLog(app).Contains("Main window initialization"), "the core");
+                }
+                finally
+                {
+                    Programs.KillAll(app);
+                    old.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void UpdateInstallsChangedFilesAndLeavesTheRest()
         {
             string served = Programs.NewFolder();

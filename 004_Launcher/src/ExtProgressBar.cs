@@ -37,8 +37,8 @@ namespace Launcher
                     rect.Width = (int)(rect.Width * (((double)Value) / Maximum));
                     if (rect.Width == 0)
                         rect.Width = 1;
-                    LinearGradientBrush brush = new LinearGradientBrush(rect, BackColor, ForeColor, LinearGradientMode.Vertical);
-                    g.FillRectangle(brush, 2, 2, rect.Width, rect.Height);
+                    using (LinearGradientBrush brush = new LinearGradientBrush(rect, BackColor, ForeColor, LinearGradientMode.Vertical))
+                        g.FillRectangle(brush, 2, 2, rect.Width, rect.Height);
                     e.Graphics.DrawImage(bmp, 0, 0);
                     bmp.Dispose();
                 }

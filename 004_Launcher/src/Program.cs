@@ -57,9 +57,9 @@ namespace Launcher
                 // From here on PrintLog, PrintCriticalLog and SetProgress return at once, so a
                 // failure of Start is reported only by the message box.
                 MainModuleLoaded = true;
-                // Launcher arguments are forwarded joined by single spaces, with /corestart
-                // appended last.
-                ProcessStartInfo pi = new ProcessStartInfo(startCore, String.Join(" ", args) + " /corestart");
+                // Launcher arguments are forwarded joined by single spaces, those with a space in
+                // quotes, with /corestart appended last.
+                ProcessStartInfo pi = new ProcessStartInfo(startCore, String.Join(" ", args.Select(a => a.Contains(" ") ? "\"" + a + "\"" : a)) + " /corestart");
                 // The runas verb asks Windows for elevation and relies on shell execute, the
                 // default in .NET Framework; if the user declines, Start throws and the catch
                 // shows the error.
@@ -216,8 +216,8 @@ namespace Launcher
 
         /// <summary>
         /// Kills every OstLauncherCore process, then every OstLauncher process except this one,
-        /// repeating each pass until no other is found. Kill errors, such as access denied or an
-        /// already exited process, are ignored.
+        /// repeating each pass until it kills none. A process whose Kill fails, such as with access
+        /// denied or an already exited process, is passed over.
         /// </summary>
         static void KillOtherInstance()
         {
@@ -234,10 +234,10 @@ namespace Launcher
                     {
                         if (nextProcess.Id != currentProcess.Id)
                         {
-                            needLoop = true;
                             try
                             {
                                 nextProcess.Kill();
+                                needLoop = true;
                             }
                             catch (SystemException) { }
                         }
@@ -254,10 +254,10 @@ namespace Launcher
                     {
                         if (nextProcess.Id != currentProcess.Id)
                         {
-                            needLoop = true;
                             try
                             {
                                 nextProcess.Kill();
+                                needLoop = true;
                             }
                             catch (SystemException) { }
                         }

@@ -108,7 +108,7 @@ namespace Launcher.modules
             ManagementObjectSearcher moSearcher5 = new ManagementObjectSearcher("root\\CIMV2", "SELECT UUID FROM Win32_ComputerSystemProduct");
             foreach (ManagementObject wmi_HD in moSearcher5.Get())
             {
-                result.Append(wmi_HD["UUID"].ToString());
+                result.Append(wmi_HD["UUID"]);
             }
 
             return result.ToString();
