@@ -239,8 +239,9 @@ namespace CoreLib
                 {
                     System.Diagnostics.Process.Start(pi);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Log.PrintLog(this, LogLevel.Warning, "Hotkey program start error: {0}", ex.Message);
                 }
             }
         }
@@ -515,8 +516,8 @@ namespace CoreLib
         {
             if (EnterPIN()) // необходим пин код
             {
-                frmServiceMode frm = new frmServiceMode(Config, Log, this);
-                frm.ShowDialog(this);
+                using (frmServiceMode frm = new frmServiceMode(Config, Log, this))
+                    frm.ShowDialog(this);
                 Log.PrintLog(null, LogLevel.Info, "Service window closed");
             }
             else
@@ -532,9 +533,11 @@ namespace CoreLib
             if (!Config.EnablePIN) // если не нужно подтверждать пин...
                 return true; // ничего не делаем и отдаем истину
 
-            frmPin frmPinDialog = new frmPin(Config); // ввод пин-кода
-            frmPinDialog.ShowDialog(this);
-            return frmPinDialog.txtPIN.Text == Config.PIN;
+            using (frmPin frmPinDialog = new frmPin(Config)) // ввод пин-кода
+            {
+                frmPinDialog.ShowDialog(this);
+                return frmPinDialog.txtPIN.Text == Config.PIN;
+            }
         }
 
         /// <summary>
