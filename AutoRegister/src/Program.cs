@@ -37,7 +37,7 @@ namespace AutoRegister
             }
 
             // Any first argument that is not a known switch is taken as the registration code.
-            string регистрационныйКод = args[0];
+            string registrationCode = args[0];
             string filename = Path.Combine(Application.StartupPath, "AutoRegister.xml");
             ReportModel report = new ReportModel();
             if (File.Exists(filename))
@@ -47,7 +47,7 @@ namespace AutoRegister
                 {
                     report = XMLSerializeHelper.LoadDeserialized<ReportModel>(filename);
                 }
-                catch { };
+                catch { }
             }
 
             IPAddress gw = GetDefaultGateway();
@@ -68,7 +68,7 @@ namespace AutoRegister
 
 
             GalravoLicense license = new GalravoLicense(new Guid("00000000-0000-0000-0000-000000000000"), "lic.licensing.example:4631");
-            RegAnswerModel answer = license.RegisterWithCode(регистрационныйКод, objectIdent);
+            RegAnswerModel answer = license.RegisterWithCode(registrationCode, objectIdent);
             Console.WriteLine("Answer:\r\n{0}", XMLSerializeHelper.GetSerialized<RegAnswerModel>(answer));
             if (answer.Success)
             {
@@ -109,15 +109,15 @@ namespace AutoRegister
             // or indexing throws.
             List<RestInfo> servers = items.Skip(1).Select(item =>
             {
-                string[] items2 = item.Split(';');
+                string[] fields = item.Split(';');
                 return new RestInfo()
                 {
-                    Name = items2[0],
-                    Code = items2[1],
-                    IP = items2[2],
-                    Company = items2[3],
-                    Address = items2[4],
-                    City = items2[5]
+                    Name = fields[0],
+                    Code = fields[1],
+                    IP = fields[2],
+                    Company = fields[3],
+                    Address = fields[4],
+                    City = fields[5]
                 };
             }).ToList();
 
@@ -165,8 +165,7 @@ namespace AutoRegister
             SHA256Managed sha2 = new SHA256Managed();
             byte[] sha = sha2.ComputeHash(textBytes);
             // Lowercase hex, 64 characters.
-            string hash = BitConverter.ToString(sha).Replace("-", "").ToLower();
-            return hash;
+            return BitConverter.ToString(sha).Replace("-", "").ToLower();
         }
     }
 
