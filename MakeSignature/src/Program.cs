@@ -31,7 +31,6 @@ namespace MakeSignature
             Console.WriteLine("Scan path: " + scanDir);
 
             List<string> files;
-            string currentFile;
             byte[] bytes;
             FileInfo localFileInfo;
 
@@ -65,10 +64,9 @@ namespace MakeSignature
                         continue;
                     }
 
-                    currentFile = file;
                     // The whole file is read into memory once, and both hashes are computed from
                     // the same bytes.
-                    bytes = File.ReadAllBytes(currentFile);
+                    bytes = File.ReadAllBytes(file);
                     // FileName is the path with the scan root cut off, e.g. root C:\app and file
                     // C:\app\bin\a.dll give \bin\a.dll. A root ending in a separator gives
                     // bin\a.dll. Hashes are stored as uppercase hex: 32 characters for MD5 and 64
@@ -111,16 +109,14 @@ namespace MakeSignature
         {
             SHA256Managed sha256 = new SHA256Managed();
             byte[] hash = sha256.ComputeHash(bytes);
-            string hashString = BitConverter.ToString(hash).Replace("-", "").ToLower();
-            return hashString;
+            return BitConverter.ToString(hash).Replace("-", "").ToLower();
         }
 
         private static string GetMD5(byte[] bytes)
         {
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] hash = md5.ComputeHash(bytes);
-            string hashString = BitConverter.ToString(hash).Replace("-", "").ToLower();
-            return hashString;
+            return BitConverter.ToString(hash).Replace("-", "").ToLower();
         }
     }
 
@@ -194,8 +190,7 @@ namespace MakeSignature
             XmlSerializer xs = new XmlSerializer(typeof(T));
             TextWriter w = new Utf8StringWriter();
             xs.Serialize(w, obj);
-            string result = w.ToString();
-            return result;
+            return w.ToString();
         }
 
 
@@ -203,23 +198,19 @@ namespace MakeSignature
         {
             XmlSerializer xs = new XmlSerializer(typeof(T));
             TextReader r = new StringReader(content);
-            T __obj = (T)xs.Deserialize(r);
-            return __obj;
+            return (T)xs.Deserialize(r);
         }
 
         public static void SaveSerialized<T>(string filename, T obj)
         {
-            string s = GetSerialized(obj);
-            File.WriteAllText(filename, s);
+            File.WriteAllText(filename, GetSerialized(obj));
         }
 
 
         public static T LoadDeserialized<T>(string filename)
         {
             // Read back as UTF-8 to match the encoding declared by GetSerialized.
-            var ss = File.ReadAllText(filename, System.Text.Encoding.GetEncoding("utf-8"));
-            var res = GetDeserialized<T>(ss);
-            return res;
+            return GetDeserialized<T>(File.ReadAllText(filename, System.Text.Encoding.GetEncoding("utf-8")));
         }
 
         public static void EncryptAndSerialize<T>(string filename, T obj)
@@ -251,8 +242,7 @@ namespace MakeSignature
                 using (CryptoStream cryptostream = new CryptoStream(fs, decryptor, CryptoStreamMode.Read))
                 {
                     XmlSerializer xs = new XmlSerializer(typeof(T));
-                    T __obj = (T)xs.Deserialize(cryptostream);
-                    return __obj;
+                    return (T)xs.Deserialize(cryptostream);
                 }
             }
         }
