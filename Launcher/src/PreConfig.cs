@@ -167,10 +167,7 @@ namespace Launcher
         {
             get
             {
-                
-                    Uri u = new Uri(new Uri(launcherConfig.autoUpdate.updateURL), new Uri("signature.xml", UriKind.Relative));
-                    return u.ToString();
-                
+                return new Uri(new Uri(launcherConfig.autoUpdate.updateURL), new Uri("signature.xml", UriKind.Relative)).ToString();
             }
         }
         public bool UpdateNeedAuth
@@ -290,8 +287,7 @@ namespace Launcher
             }
             XmlSerializer ser = new XmlSerializer(typeof(LauncherPreConfigXML));
             StringReader reader = new StringReader(File.ReadAllText(ConfigFile, Encoding.GetEncoding("utf-8")));
-            LauncherPreConfigXML result = (LauncherPreConfigXML)(ser.Deserialize(reader));
-            this.launcherConfig = result;
+            this.launcherConfig = (LauncherPreConfigXML)ser.Deserialize(reader);
         }
     }
 
