@@ -295,7 +295,7 @@ namespace CoreLib
                 panelButtons.Visible = false;
                 txtLog.ScrollBars = ScrollBars.None;
                 mouseLeavedLog = false;
-                float speed = ((float)panelMain.RowStyles[2].Height - 200) / 20;
+                float speed = (panelMain.RowStyles[2].Height - 200) / 20;
                 float height = panelMain.RowStyles[2].Height;
                 while (height > 200)
                 {
@@ -417,25 +417,25 @@ namespace CoreLib
             dtMouseLeaveLog = DateTime.Now;
         }
 
-        private void tableLayoutPanel2_MouseDown(object sender, MouseEventArgs e)
+        private void panelLogBig_MouseDown(object sender, MouseEventArgs e)
         {
             ResizeLogMouseDown(e);
         }
-        private void tableLayoutPanel2_MouseUp(object sender, MouseEventArgs e)
+        private void panelLogBig_MouseUp(object sender, MouseEventArgs e)
         {
             ResizeLogMouseUp();
         }
 
-        private void tableLayoutPanel2_MouseMove(object sender, MouseEventArgs e)
+        private void panelLogBig_MouseMove(object sender, MouseEventArgs e)
         {
             ResizeLogMouseMove(e);
         }
 
-        private void tableLayoutPanel2_MouseEnter(object sender, EventArgs e)
+        private void panelLogBig_MouseEnter(object sender, EventArgs e)
         {
             ResizeLogMouseEnter();
         }
-        private void tableLayoutPanel2_MouseLeave(object sender, EventArgs e)
+        private void panelLogBig_MouseLeave(object sender, EventArgs e)
         {
             ResizeLogMouseLeave();
             txtLog.ScrollBars = ScrollBars.None;
@@ -887,11 +887,11 @@ namespace CoreLib
             this.panelLogBig.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
             this.panelLogBig.Size = new Size(1010, 194);
             this.panelLogBig.TabIndex = 0;
-            this.panelLogBig.MouseDown += new MouseEventHandler(this.tableLayoutPanel2_MouseDown);
-            this.panelLogBig.MouseEnter += new EventHandler(this.tableLayoutPanel2_MouseEnter);
-            this.panelLogBig.MouseLeave += new EventHandler(this.tableLayoutPanel2_MouseLeave);
-            this.panelLogBig.MouseMove += new MouseEventHandler(this.tableLayoutPanel2_MouseMove);
-            this.panelLogBig.MouseUp += new MouseEventHandler(this.tableLayoutPanel2_MouseUp);
+            this.panelLogBig.MouseDown += new MouseEventHandler(this.panelLogBig_MouseDown);
+            this.panelLogBig.MouseEnter += new EventHandler(this.panelLogBig_MouseEnter);
+            this.panelLogBig.MouseLeave += new EventHandler(this.panelLogBig_MouseLeave);
+            this.panelLogBig.MouseMove += new MouseEventHandler(this.panelLogBig_MouseMove);
+            this.panelLogBig.MouseUp += new MouseEventHandler(this.panelLogBig_MouseUp);
             // 
             // panelButtons
             // 

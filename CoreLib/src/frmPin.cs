@@ -2,18 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-
-#region
-
 using CommonLib;
-
-
-#endregion
 
 namespace CoreLib
 {
-    #region class frmPin : Form
-
     /// <summary>
     /// Диалоговое окно для ввода ПИН-кода
     /// </summary>
@@ -151,8 +143,8 @@ namespace CoreLib
 
         private void txtPIN_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Character 13 is Enter; both arguments are null, so btnOK_Click must not use them.
-            if (e.KeyChar == 13)
+            // Both arguments are null, so btnOK_Click must not use them.
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 btnOK_Click(null, null);
             }
@@ -436,6 +428,5 @@ namespace CoreLib
         }
 
     }
-    #endregion
 
 }
