@@ -34,7 +34,7 @@ namespace SetupOstLauncher
                 }
 
                 // Arguments without "/install" run no step and only log completion.
-                if ((args.Length > 0))
+                if (args.Length > 0)
                 {
                     if (args.Contains("/install"))
                     {
